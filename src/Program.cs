@@ -19,6 +19,7 @@ namespace CyvaRia
         [STAThread]
         static void Main(string[] args)
         {
+            Console.WriteLine("Device ID: " + deviceID.GetDeviceID());
             Application.Run(Open(args[0], args[1]));
         }
 
