@@ -85,7 +85,12 @@ namespace Board.Tests
             byte[] bytes = new byte[4];
             for (int got = 0; got < 4; )
             {
-                got += commands.GetStream().Read(bytes, got, 4 - got);
+                int n = commands.GetStream().Read(bytes, got, 4 - got);
+                if (n <= 0)
+                {
+                    throw new EndOfStreamException("The board closed its command link.");
+                }
+                got += n;
             }
             return BitConverter.ToInt32(bytes, 0);
         }
