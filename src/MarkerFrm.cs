@@ -97,6 +97,8 @@ namespace CyvaRia
             {
                 if (components != null)
                     components.Dispose();
+                if (formGraphics != null)
+                    formGraphics.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -528,20 +530,16 @@ namespace CyvaRia
                             scry = BitConverter.ToInt32(bytes, 0);
                         
                         // If the Bitmap constructor throws on empty or incomplete data, the catch
-                        // skips the line that sets shimg.
-                        using (MemoryStream ms = new MemoryStream(data, 0, data.Length))
-                        {
-                            ms.Write(data, 0, data.Length);
-                            thmb = new Bitmap(ms);
+                        // skips the line that sets shimg. The Bitmap reads ms for as long as it
+                        // lives, so ms is rewound and left open.
+                        MemoryStream ms = new MemoryStream(data, 0, data.Length);
+                        ms.Write(data, 0, data.Length);
+                        ms.Position = 0;
+                        thmb = new Bitmap(ms);
 
-                        }
-
+                        // shimg is set only when the snapshot was decoded.
+                        shimg = true;
                     }
-
-
-
-                    // shimg is set only when nothing above threw.
-                    shimg = true;
                 }
                 catch
                 {
@@ -931,7 +929,7 @@ namespace CyvaRia
 
         /// <summary>
         /// Clear sends code 51 and then clears locally even if the send failed. Trans and Point
-        /// restore the snapshot, and other modes fill with white.
+        /// restore the snapshot where there is one, and otherwise the board fills with white.
         /// </summary>
         private void menuItem5_Click(object sender, EventArgs e)
         {
@@ -946,7 +944,7 @@ namespace CyvaRia
             catch
             {
             }
-            if (fType.Equals("Trans") || fType.Equals("Point"))
+            if ((fType.Equals("Trans") || fType.Equals("Point")) && shimg)
             {
                 formGraphics.DrawImage(thmb, this.ClientRectangle, new Rectangle(1, 1, thmb.Width, thmb.Height), GraphicsUnit.Pixel);
             }

@@ -166,13 +166,17 @@ namespace Board.Tests
             }
         }
 
-        [Fact]
-        public void NegativeImageLengthLeavesTheBoardWithoutSnapshotOrSize()
+        [Theory]
+        [InlineData(-1, 1024, 768)]
+        [InlineData()]
+        public void BadOrMissingReplyLeavesTheBoardWithoutSnapshotOrSize(params int[] reply)
         {
-            using (Desk desk = new Desk("Trans", Desk.Ints(-1, 1024, 768)))
+            using (Desk desk = new Desk("Trans", Desk.Ints(reply)))
             {
                 desk.Read();
                 Assert.NotEqual(Lime, desk.Pixel(128, 128).ToArgb());
+                desk.Board.Menu.MenuItems[0].MenuItems[2].PerformClick();
+                Assert.Equal(51, desk.Read());
                 desk.Mouse("MouseDown", 128, 64);
                 Assert.Equal(new[] { 3, 0, 0 }, desk.Read(3));
             }
