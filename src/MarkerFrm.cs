@@ -15,16 +15,16 @@ namespace CyvaRia
 	public class MarkerFrm : System.Windows.Forms.Form
 	{
         private System.Windows.Forms.MainMenu mainMenu1;
-        private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem2;
+        private System.Windows.Forms.MenuItem menuPen;
+        private System.Windows.Forms.MenuItem menuColor;
         private System.Windows.Forms.MenuItem menuRed;
         private System.Windows.Forms.MenuItem menuWhite;
         private System.Windows.Forms.MenuItem menuBlack;
         private System.Windows.Forms.MenuItem menuBlue;
         private System.Windows.Forms.MenuItem menuYellow;
-        private System.Windows.Forms.MenuItem menuItem3;
-        private System.Windows.Forms.MenuItem menuItem4;
-        private System.Windows.Forms.MenuItem menuItem10;
+        private System.Windows.Forms.MenuItem menuThickness;
+        private System.Windows.Forms.MenuItem menuEnd;
+        private System.Windows.Forms.MenuItem menuBack;
         private System.Windows.Forms.MenuItem menuLine1;
         private System.Windows.Forms.MenuItem menuLine2;
         private System.Windows.Forms.MenuItem menuLine3;
@@ -33,7 +33,7 @@ namespace CyvaRia
         private System.Windows.Forms.MenuItem menuLine6;
         private System.Windows.Forms.MenuItem menuLine7;
         private System.Windows.Forms.MenuItem menuLine8;
-        private System.Windows.Forms.MenuItem menuItem5;
+        private System.Windows.Forms.MenuItem menuClear;
         /// <summary>
         /// oldx and oldy hold the last pointer position in form pixels, where the next line segment
         /// starts. MouseDown sets them and each MouseMove moves them on.
@@ -112,14 +112,14 @@ namespace CyvaRia
 		{
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MarkerFrm));
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.menuPen = new System.Windows.Forms.MenuItem();
+            this.menuColor = new System.Windows.Forms.MenuItem();
             this.menuRed = new System.Windows.Forms.MenuItem();
             this.menuWhite = new System.Windows.Forms.MenuItem();
             this.menuBlack = new System.Windows.Forms.MenuItem();
             this.menuBlue = new System.Windows.Forms.MenuItem();
             this.menuYellow = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
+            this.menuThickness = new System.Windows.Forms.MenuItem();
             this.menuLine1 = new System.Windows.Forms.MenuItem();
             this.menuLine2 = new System.Windows.Forms.MenuItem();
             this.menuLine3 = new System.Windows.Forms.MenuItem();
@@ -128,32 +128,32 @@ namespace CyvaRia
             this.menuLine6 = new System.Windows.Forms.MenuItem();
             this.menuLine7 = new System.Windows.Forms.MenuItem();
             this.menuLine8 = new System.Windows.Forms.MenuItem();
-            this.menuItem5 = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
-            this.menuItem10 = new System.Windows.Forms.MenuItem();
+            this.menuClear = new System.Windows.Forms.MenuItem();
+            this.menuEnd = new System.Windows.Forms.MenuItem();
+            this.menuBack = new System.Windows.Forms.MenuItem();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
-            this.mainMenu1.MenuItems.Add(this.menuItem1);
-            this.mainMenu1.MenuItems.Add(this.menuItem10);
+            this.mainMenu1.MenuItems.Add(this.menuPen);
+            this.mainMenu1.MenuItems.Add(this.menuBack);
             // 
-            // menuItem1
+            // menuPen
             // 
-            this.menuItem1.MenuItems.Add(this.menuItem2);
-            this.menuItem1.MenuItems.Add(this.menuItem3);
-            this.menuItem1.MenuItems.Add(this.menuItem5);
-            this.menuItem1.MenuItems.Add(this.menuItem4);
-            this.menuItem1.Text = "Select Pen";
+            this.menuPen.MenuItems.Add(this.menuColor);
+            this.menuPen.MenuItems.Add(this.menuThickness);
+            this.menuPen.MenuItems.Add(this.menuClear);
+            this.menuPen.MenuItems.Add(this.menuEnd);
+            this.menuPen.Text = "Select Pen";
             // 
-            // menuItem2
+            // menuColor
             // 
-            this.menuItem2.MenuItems.Add(this.menuRed);
-            this.menuItem2.MenuItems.Add(this.menuWhite);
-            this.menuItem2.MenuItems.Add(this.menuBlack);
-            this.menuItem2.MenuItems.Add(this.menuBlue);
-            this.menuItem2.MenuItems.Add(this.menuYellow);
-            this.menuItem2.Text = "Color";
+            this.menuColor.MenuItems.Add(this.menuRed);
+            this.menuColor.MenuItems.Add(this.menuWhite);
+            this.menuColor.MenuItems.Add(this.menuBlack);
+            this.menuColor.MenuItems.Add(this.menuBlue);
+            this.menuColor.MenuItems.Add(this.menuYellow);
+            this.menuColor.Text = "Color";
             // 
             // menuRed
             // 
@@ -181,17 +181,17 @@ namespace CyvaRia
             this.menuYellow.Text = "Yellow";
             this.menuYellow.Click += new System.EventHandler(this.menuYellow_Click);
             // 
-            // menuItem3
+            // menuThickness
             // 
-            this.menuItem3.MenuItems.Add(this.menuLine1);
-            this.menuItem3.MenuItems.Add(this.menuLine2);
-            this.menuItem3.MenuItems.Add(this.menuLine3);
-            this.menuItem3.MenuItems.Add(this.menuLine4);
-            this.menuItem3.MenuItems.Add(this.menuLine5);
-            this.menuItem3.MenuItems.Add(this.menuLine6);
-            this.menuItem3.MenuItems.Add(this.menuLine7);
-            this.menuItem3.MenuItems.Add(this.menuLine8);
-            this.menuItem3.Text = "Line Thickness";
+            this.menuThickness.MenuItems.Add(this.menuLine1);
+            this.menuThickness.MenuItems.Add(this.menuLine2);
+            this.menuThickness.MenuItems.Add(this.menuLine3);
+            this.menuThickness.MenuItems.Add(this.menuLine4);
+            this.menuThickness.MenuItems.Add(this.menuLine5);
+            this.menuThickness.MenuItems.Add(this.menuLine6);
+            this.menuThickness.MenuItems.Add(this.menuLine7);
+            this.menuThickness.MenuItems.Add(this.menuLine8);
+            this.menuThickness.Text = "Line Thickness";
             // 
             // menuLine1
             // 
@@ -234,20 +234,20 @@ namespace CyvaRia
             this.menuLine8.Text = "8";
             this.menuLine8.Click += new System.EventHandler(this.menuLine8_Click);
             // 
-            // menuItem5
+            // menuClear
             // 
-            this.menuItem5.Text = "Clear";
-            this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+            this.menuClear.Text = "Clear";
+            this.menuClear.Click += new System.EventHandler(this.menuClear_Click);
             // 
-            // menuItem4
+            // menuEnd
             // 
-            this.menuItem4.Text = "End Board Mode";
-            this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+            this.menuEnd.Text = "End Board Mode";
+            this.menuEnd.Click += new System.EventHandler(this.menuEnd_Click);
             // 
-            // menuItem10
+            // menuBack
             // 
-            this.menuItem10.Text = "Back";
-            this.menuItem10.Click += new System.EventHandler(this.menuItem10_Click);
+            this.menuBack.Text = "Back";
+            this.menuBack.Click += new System.EventHandler(this.menuBack_Click);
             // 
             // MarkerFrm
             // 
@@ -449,8 +449,8 @@ namespace CyvaRia
                     stream.Flush();
                     // Point mode disables the thickness and Clear menus, since its width is fixed
                     // at 4.
-                    menuItem3.Enabled = false;
-                    menuItem5.Enabled = false;
+                    menuThickness.Enabled = false;
+                    menuClear.Enabled = false;
                 }
                 catch
                 {
@@ -620,12 +620,12 @@ namespace CyvaRia
 
         }
 
-        private void menuItem4_Click(object sender, System.EventArgs e)
+        private void menuEnd_Click(object sender, System.EventArgs e)
         {
             this.Close();
         }
 
-        private void menuItem10_Click(object sender, System.EventArgs e)
+        private void menuBack_Click(object sender, System.EventArgs e)
         {
 
             this.Close();
@@ -931,7 +931,7 @@ namespace CyvaRia
         /// Clear sends code 51 and then clears locally even if the send failed. Trans and Point
         /// restore the snapshot where there is one, and otherwise the board fills with white.
         /// </summary>
-        private void menuItem5_Click(object sender, EventArgs e)
+        private void menuClear_Click(object sender, EventArgs e)
         {
 
             int datatype = 51;
