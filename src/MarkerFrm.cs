@@ -294,11 +294,11 @@ namespace CyvaRia
                     // The form's vertical axis becomes the desktop's first coordinate, counted up
                     // from the bottom, so the board is held sideways. For example, height 320, e.Y
                     // 80 and scrx 1024 give 240/320*1024 = 768.
-                    double scroll=(((double)(this.Size.Height - e.Y))/((double)ppcx))*(scrx)*(1);
+                    double scaledx = (double)(this.Size.Height - e.Y) / ppcx * scrx;
                     // Decimal.Round with no mode rounds half to even, so 2.5 gives 2 and 3.5 gives
                     // 4. If ppcx is still zero, the quotient is infinite or NaN and the cast to
                     // Decimal throws.
-                    scrxx = Decimal.ToInt32(Decimal.Round((Decimal)scroll,0));
+                    scrxx = Decimal.ToInt32(Decimal.Round((Decimal)scaledx,0));
 
                     byte[] bytz;
                     bytz = BitConverter.GetBytes(scrxx);
@@ -308,8 +308,8 @@ namespace CyvaRia
                     int scryy;
                     // The horizontal position becomes the second coordinate, counted from the
                     // left. For example, e.X 120, width 240 and scry 768 give 384.
-                    double scrol = (((double)(e.X)) / ((double)ppcy)) * (scry)*(1);
-                    scryy = Decimal.ToInt32(Decimal.Round((Decimal)scrol,0));
+                    double scaledy = (double)e.X / ppcy * scry;
+                    scryy = Decimal.ToInt32(Decimal.Round((Decimal)scaledy,0));
 
                     byte[] bytz2;
                     bytz2 = BitConverter.GetBytes(scryy);
@@ -380,23 +380,23 @@ namespace CyvaRia
                 stream.Flush();
 
                 int scrxx;
-                double scroll = (((double)(this.Size.Height - e.Y)) / ((double)ppcx)) * (scrx)*(1);
-                scrxx = Decimal.ToInt32(Decimal.Round((Decimal)scroll,0));
+                double scaledx = (double)(this.Size.Height - e.Y) / ppcx * scrx;
+                scrxx = Decimal.ToInt32(Decimal.Round((Decimal)scaledx,0));
                 this.oldy = e.Y;
 
-                Byte[] yawl;
-                yawl = BitConverter.GetBytes(scrxx);
-                stream.Write(yawl, 0, yawl.Length);
+                Byte[] bytz;
+                bytz = BitConverter.GetBytes(scrxx);
+                stream.Write(bytz, 0, bytz.Length);
                 stream.Flush();
 
                 int scryy;
-                double scrolly = (((double)(e.X)) / ((double)ppcy)) * (scry)*(1);
-                scryy = Decimal.ToInt32(Decimal.Round((Decimal)scrolly,0));
+                double scaledy = (double)e.X / ppcy * scry;
+                scryy = Decimal.ToInt32(Decimal.Round((Decimal)scaledy,0));
                 this.oldx = e.X;
 
-                Byte[] yawl2;
-                yawl2 = BitConverter.GetBytes(scryy);
-                stream.Write(yawl2, 0, yawl2.Length);
+                Byte[] bytz2;
+                bytz2 = BitConverter.GetBytes(scryy);
+                stream.Write(bytz2, 0, bytz2.Length);
                 stream.Flush();
 
                 // In Point mode a dot appears at the press point at once.
