@@ -27,7 +27,7 @@ namespace CyvaRia
         {
             byte[] outbuff = new byte[20];
             int bytesReturned;
-            bool errorFlag = false;
+            bool succeeded = false;
 
             int outsize = outbuff.Length;
             // The first four bytes of the buffer pass the buffer size into the call.
@@ -35,13 +35,13 @@ namespace CyvaRia
 
             // Call the native method
             bytesReturned = 0;
-            // errorFlag becomes true on success. The loop ends only on success or a throw.
-            while (!errorFlag)
+            // The loop ends only on success or a throw.
+            while (!succeeded)
             {
                 if (KernelIoControl(IOCTL_HAL_GET_DEVICEID, IntPtr.Zero, 0,
                                     outbuff, outsize, ref bytesReturned))
                 {
-                    errorFlag = true;
+                    succeeded = true;
                 }
                 else
                 {
